@@ -126,7 +126,7 @@ namespace EPUBOptimizer
         /// Lenient integer parse. Empty text, text that is not a number and values that do not fit
         /// an int all give 0, so callers cannot tell "0" from bad input.
         /// </summary>
-        private int atol(string val)
+        internal static int atol(string val)
         {
             int iRetVal = 0;
             if (val.Length == 0) { return iRetVal; }
