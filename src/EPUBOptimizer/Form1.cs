@@ -4,7 +4,8 @@ using System.Windows.Forms;
 namespace EPUBOptimizer
 {
 	/// <summary>
-	/// The main window: a log of what the jobs did. Its static helpers serve the other classes.
+	/// The main window: a button per job and a log of what the jobs did. Its static helpers serve
+	/// the other classes.
 	/// </summary>
 	public partial class Form1 : Form
 	{
@@ -12,11 +13,74 @@ namespace EPUBOptimizer
 		/// The open main window, which WriteLog writes to.
 		/// </summary>
 		private static Form1 m_MainForm;
+		/// <summary>
+		/// The word replacements the user gave, kept across conversions and saved after each one.
+		/// </summary>
+		private TextReplacerClass m_TextReplacer = new TextReplacerClass();
 
 		public Form1()
 		{
 			InitializeComponent();
 			m_MainForm = this;
+		}
+
+		void Form1Load(object sender, EventArgs e)
+		{
+			m_TextReplacer.ReadData();
+		}
+
+		/// <summary>
+		/// Asks for one file; "" when the user cancels.
+		/// </summary>
+		private string AskForFile(string title, string filter)
+		{
+			using (OpenFileDialog dlg = new OpenFileDialog())
+			{
+				dlg.Title = title;
+				dlg.Filter = filter;
+				return dlg.ShowDialog(this) == DialogResult.OK ? dlg.FileName : "";
+			}
+		}
+
+		void ButtonPDF2XMLClick(object sender, EventArgs e)
+		{
+			string file = AskForFile("PDF2XML file", "PDF2XML files (*.xml)|*.xml");
+			if (file.Length > 0)
+				ConvertPDF2XML(file);
+		}
+
+		void ButtonHTML2EPUBClick(object sender, EventArgs e)
+		{
+			string file = AskForFile("HTML file", "HTML files (*.htm;*.html)|*.htm;*.html");
+			if (file.Length > 0)
+				ConvertHTML(file);
+		}
+
+		/// <summary>
+		/// Converts a PDF2XML file to file.htm and file.htm.epub, again with a new converter as
+		/// long as the user presses Repeat in the progress window.
+		/// </summary>
+		public void ConvertPDF2XML(string file)
+		{
+			string epub;
+			do
+			{
+				PDF2XML_HtmlConverter converter = new PDF2XML_HtmlConverter();
+				converter.SetFileName(file);
+				converter.SetTextReplacer(ref m_TextReplacer);
+				if (!converter.ReadXML())
+					return;
+				m_TextReplacer.WriteData();
+				epub = converter.m_ConvertedEPUB;
+			}
+			while (epub == "repeat.....");
+			WriteLog("EPUB written: " + epub);
+		}
+
+		public void ConvertHTML(string file)
+		{
+			new HTML2EPUBConverter().HTML2EPUBConvert(file, "");
+			WriteLog("EPUB written: " + file + ".epub");
 		}
 
 		public static String FetchToken(ref String instr, String delimiter)

@@ -607,7 +607,7 @@ namespace EPUBOptimizer
 
   public String GetPathOrNameFromFile(String filename, bool path)
   {
-   string filenameo = filename;
+   string filenameo = filename.Replace('/', '\\');
    while (filenameo.Contains("\\"))
    {
     Form1.FetchToken(ref filenameo, "\\");

@@ -226,8 +226,9 @@ namespace EPUBOptimizer
             ReadTextReplacementFile();
             DoGlobalPREReplace(FileName);
 
-            // Cuts FileName down to the part after the last backslash. m_Path is derived from that
-            // name's length a few lines below.
+            // Cuts FileName down to the part after the last backslash or slash. m_Path is derived
+            // from that name's length a few lines below.
+            FileName = FileName.Replace('/', '\\');
             while (FileName.Contains(@"\")) { Form1.FetchToken(ref FileName, @"\"); }
 
             m_node = m_progress.StartNode("Converting " + FileName, true);
