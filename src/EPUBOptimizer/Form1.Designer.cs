@@ -6,6 +6,7 @@ namespace EPUBOptimizer
 		private System.Windows.Forms.TextBox m_TextBoxLog;
 		private System.Windows.Forms.Button m_ButtonPDF2XML;
 		private System.Windows.Forms.Button m_ButtonHTML2EPUB;
+		private System.Windows.Forms.Button m_ButtonDiff;
 
 		protected override void Dispose(bool disposing)
 		{
@@ -20,6 +21,7 @@ namespace EPUBOptimizer
 			this.m_TextBoxLog = new System.Windows.Forms.TextBox();
 			this.m_ButtonPDF2XML = new System.Windows.Forms.Button();
 			this.m_ButtonHTML2EPUB = new System.Windows.Forms.Button();
+			this.m_ButtonDiff = new System.Windows.Forms.Button();
 			this.SuspendLayout();
 			// 
 			// m_ButtonPDF2XML
@@ -40,6 +42,15 @@ namespace EPUBOptimizer
 			this.m_ButtonHTML2EPUB.Text = "HTML to EPUB...";
 			this.m_ButtonHTML2EPUB.Click += new System.EventHandler(this.ButtonHTML2EPUBClick);
 			// 
+			// m_ButtonDiff
+			// 
+			this.m_ButtonDiff.Location = new System.Drawing.Point(384, 12);
+			this.m_ButtonDiff.Name = "m_ButtonDiff";
+			this.m_ButtonDiff.Size = new System.Drawing.Size(180, 27);
+			this.m_ButtonDiff.TabIndex = 3;
+			this.m_ButtonDiff.Text = "Compare two EPUBs...";
+			this.m_ButtonDiff.Click += new System.EventHandler(this.ButtonDiffClick);
+			// 
 			// m_TextBoxLog
 			// 
 			this.m_TextBoxLog.Anchor = ((System.Windows.Forms.AnchorStyles)((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom)
@@ -59,6 +70,7 @@ namespace EPUBOptimizer
 			this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
 			this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
 			this.ClientSize = new System.Drawing.Size(784, 561);
+			this.Controls.Add(this.m_ButtonDiff);
 			this.Controls.Add(this.m_ButtonHTML2EPUB);
 			this.Controls.Add(this.m_ButtonPDF2XML);
 			this.Controls.Add(this.m_TextBoxLog);

@@ -56,6 +56,17 @@ namespace EPUBOptimizer
 				ConvertHTML(file);
 		}
 
+		void ButtonDiffClick(object sender, EventArgs e)
+		{
+			string filter = "EPUB files (*.epub)|*.epub|All files (*.*)|*.*";
+			string left = AskForFile("First file", filter);
+			if (left.Length == 0)
+				return;
+			string right = AskForFile("Second file", filter);
+			if (right.Length > 0)
+				CompareFiles(left, right);
+		}
+
 		/// <summary>
 		/// Converts a PDF2XML file to file.htm and file.htm.epub, again with a new converter as
 		/// long as the user presses Repeat in the progress window.
@@ -81,6 +92,19 @@ namespace EPUBOptimizer
 		{
 			new HTML2EPUBConverter().HTML2EPUBConvert(file, "");
 			WriteLog("EPUB written: " + file + ".epub");
+		}
+
+		/// <summary>
+		/// Compares two EPUBs, or any two files, in FormDiffEpub.
+		/// </summary>
+		public void CompareFiles(string left, string right)
+		{
+			using (FormDiffEpub dlg = new FormDiffEpub())
+			{
+				dlg.m_FilenameL = left;
+				dlg.m_FilenameR = right;
+				dlg.ShowDialog(this);
+			}
 		}
 
 		public static String FetchToken(ref String instr, String delimiter)

@@ -1,6 +1,10 @@
 using System;
 using System.Linq;
 using System.Windows.Forms;
+using Xunit;
+
+// The tests share the main window that Form1.WriteLog writes to, and Mono's forms: one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace EPUBOptimizer.Tests
 {
