@@ -1,5 +1,9 @@
 using System;
+using System.IO;
+using System.Linq;
+using System.Text;
 using System.Windows.Forms;
+using Ionic.Zip;
 
 namespace EPUBOptimizer
 {
@@ -17,6 +21,11 @@ namespace EPUBOptimizer
 		/// The word replacements the user gave, kept across conversions and saved after each one.
 		/// </summary>
 		private TextReplacerClass m_TextReplacer = new TextReplacerClass();
+		/// <summary>
+		/// The optimizer of the last optimized book, which keeps the changes the user rejected.
+		/// </summary>
+		private TagOptimizer m_TagOptimizer = new TagOptimizer();
+		private string m_OptimizedFile = "";
 
 		public Form1()
 		{
@@ -56,6 +65,13 @@ namespace EPUBOptimizer
 				ConvertHTML(file);
 		}
 
+		void ButtonOptimizeClick(object sender, EventArgs e)
+		{
+			string file = AskForFile("EPUB file", "EPUB files (*.epub)|*.epub");
+			if (file.Length > 0)
+				OptimizeEPUB(file);
+		}
+
 		void ButtonDiffClick(object sender, EventArgs e)
 		{
 			string filter = "EPUB files (*.epub)|*.epub|All files (*.*)|*.*";
@@ -92,6 +108,75 @@ namespace EPUBOptimizer
 		{
 			new HTML2EPUBConverter().HTML2EPUBConvert(file, "");
 			WriteLog("EPUB written: " + file + ".epub");
+		}
+
+		/// <summary>
+		/// Runs the chosen optimizations over each markup and CSS entry of an EPUB and saves it as
+		/// file.optimized.epub, with the other entries as they were. The changes are listed checked;
+		/// on a new run of the same book the unchecked ones are not made again.
+		/// </summary>
+		public void OptimizeEPUB(string file)
+		{
+			if (file == m_OptimizedFile)
+			{
+				for (int i = 0; i < m_ListChanges.Items.Count; i++)
+				{
+					if (!m_ListChanges.GetItemChecked(i))
+						m_TagOptimizer.m_NoChange.Add((string)m_ListChanges.Items[i]);
+				}
+			}
+			else
+			{
+				m_TagOptimizer.ClearChanges();
+				m_OptimizedFile = file;
+			}
+			m_TagOptimizer.m_Changes.Clear();
+			m_TagOptimizer.DoOptimizeTags = m_CheckBoxTags.Checked;
+			m_TagOptimizer.DoOptimizeQuotes = m_CheckBoxQuotes.Checked;
+			m_TagOptimizer.DoOptimizeDividers = m_CheckBoxDividers.Checked;
+			m_TagOptimizer.DoOptimizeFontfaces = m_CheckBoxFontfaces.Checked;
+			m_TagOptimizer.DoOptimizePages = m_CheckBoxPages.Checked;
+			m_TagOptimizer.DoOptimizeSpaces = m_CheckBoxSpaces.Checked;
+			m_TagOptimizer.DoGlobalReplace = m_CheckBoxReplace.Checked;
+			m_TagOptimizer.m_ReplaceFrom = m_TextBoxReplaceFrom.Text;
+			m_TagOptimizer.m_ReplaceTo = m_TextBoxReplaceTo.Text;
+			m_TagOptimizer.DoGlobalReplaceEverywhere = m_CheckBoxReplaceEverywhere.Checked;
+			m_TagOptimizer.m_ReplaceFromEverywhere = m_TextBoxReplaceFromEverywhere.Text;
+			m_TagOptimizer.m_ReplaceToEverywhere = m_TextBoxReplaceToEverywhere.Text;
+			m_TagOptimizer.DoCheckLongWords = m_CheckBoxLongWords.Checked;
+			m_TagOptimizer.RemoveNestedTags = m_CheckBoxNestedTags.Checked;
+
+			string output = file + ".optimized.epub";
+			using (ZipFile zipIn = ZipFile.Read(file))
+			using (ZipFile zipOut = new ZipFile())
+			{
+				// mimetype goes first and stored, as an EPUB needs it.
+				foreach (ZipEntry entry in zipIn.Entries.OrderBy(e => e.FileName != "mimetype"))
+				{
+					if (entry.IsDirectory)
+					{
+						zipOut.AddDirectoryByName(entry.FileName);
+						continue;
+					}
+					MemoryStream data = new MemoryStream();
+					entry.Extract(data);
+					byte[] bytes = data.ToArray();
+					string ext = Path.GetExtension(entry.FileName).ToLower();
+					if (ext == ".htm" || ext == ".html" || ext == ".xhtml" || ext == ".css")
+						bytes = Encoding.UTF8.GetBytes(m_TagOptimizer.Optimize(Encoding.UTF8.GetString(bytes), entry.FileName));
+					ZipEntry added = zipOut.AddEntry(entry.FileName, bytes);
+					if (entry.FileName == "mimetype")
+						added.CompressionMethod = CompressionMethod.None;
+				}
+				zipOut.Save(output);
+			}
+
+			m_ListChanges.Items.Clear();
+			m_ListChanges.Items.AddRange(m_TagOptimizer.m_Changes.ToArray());
+			for (int i = 0; i < m_ListChanges.Items.Count; i++)
+				m_ListChanges.SetItemChecked(i, true);
+			int changes = m_TagOptimizer.m_Changes.Count(c => !c.StartsWith("Processing: "));
+			WriteLog("Optimized EPUB written: " + output + ", " + changes.ToString() + " changes");
 		}
 
 		/// <summary>
