@@ -108,6 +108,25 @@ namespace EPUBOptimizer.Tests
         }
 
         [Fact]
+        public void RepeatInTheProgressWindowConvertsTheBookAgain()
+        {
+            string book = WriteBook();
+            int runs = 0;
+            string log = ConvertPDF2XML(book, form =>
+            {
+                FormProgress progress = form as FormProgress;
+                if (progress == null || !DialogAnswerer.Find(progress, "m_ButtonOK").Enabled)
+                    return false;
+                if (!progress.m_Done)
+                    DialogAnswerer.Click(progress, ++runs == 1 ? "m_ButtonRepeat" : "m_ButtonOK");
+                return true;
+            });
+
+            Assert.Equal(2, runs);
+            Assert.Single(log.Split('\n'), line => line.StartsWith("EPUB written: "));
+        }
+
+        [Fact]
         public void HtmlJobWritesEpubWithPicture()
         {
             string file = Path.Combine(m_Dir, "book.htm");
