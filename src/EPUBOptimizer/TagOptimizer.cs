@@ -570,6 +570,16 @@ namespace EPUBOptimizer
                         item.TagIn = OptimizeFontfaces(item.TagIn);
                     }
                 }
+                if (m_OptimizeDividers)
+                {
+                    // Hyphens inside CSS are not treated as dividers. The pass runs before the quotes,
+                    // so the hyphen of the indent span that they put in is kept.
+                    if (item.TagOut != "</style>")
+                    {
+                        item.TagVal = OptimizeDivisions(item.TagVal);
+                        item.LeadIn = OptimizeDivisions(item.LeadIn);
+                    }
+                }
                 if (m_OptimizeQuotes)
                 {
                     item.TagVal = OptimizeQuotes(item.TagVal);
@@ -579,15 +589,6 @@ namespace EPUBOptimizer
                 {
                     item.TagVal = OptimizePages(item.TagVal);
                     item.LeadIn = OptimizePages(item.LeadIn);
-                }
-                if (m_OptimizeDividers)
-                {
-                    // Hyphens inside CSS are not treated as dividers.
-                    if (item.TagOut != "</style>")
-                    {
-                        item.TagVal = OptimizeDivisions(item.TagVal);
-                        item.LeadIn = OptimizeDivisions(item.LeadIn);
-                    }
                 }
                 if (m_CheckLongWords)
                 {
@@ -664,41 +665,17 @@ namespace EPUBOptimizer
 
             String orig = instring;
             String newstring = "";
-            bool addset = false;
             // Keeps one space out of each run of two or more, so that "a   b" becomes "a b".
-            // Single spaces and spaces at the very end are kept.
+            // Single spaces and a single space at the very end are kept.
             while (instring.Length > 0)
             {
                 String curchar = instring.Substring(0, 1);
                 instring = instring.Substring(1);
-                if (curchar == " " && instring.Length >= 1)
+                if (curchar == " ")
                 {
-                    String nextchar = instring.Substring(0, 1);
-                    if (nextchar == " ")
-                    {
-                        addset = true;
-                        instring = instring.Substring(1);
-                        newstring = newstring + curchar;
-                    }
-                    if (!addset)
-                    {
-                        newstring += curchar;
-                    }
+                    instring = instring.TrimStart(' ');
                 }
-                else
-                {
-                    if (instring.Length >= 1)
-                    {
-                        String nextchar = instring.Substring(0, 1);
-                        if (nextchar != " ")
-                        {
-                            if (addset)
-                                newstring += " ";
-                            addset = false;
-                        }
-                    }
-                    newstring += curchar;
-                }
+                newstring += curchar;
             }
 
             if (newstring != orig)

@@ -69,10 +69,10 @@ namespace EPUBOptimizer.Tests
         [Fact]
         public void OptimizeJobChangesTheMarkupEntriesOnlyAndListsTheChanges()
         {
-            string book = WriteEpub("book.epub", "<p>»Komm her!« »Nein!«</p><p>Das Mäd- chen lief nach Hause.  </p>");
+            string book = WriteEpub("book.epub", "<p>»Komm her!« »Nein!«</p><p>Das Mäd- chen lief nach  Hause.  </p>");
             string chapter = Optimize(book, "m_CheckBoxSpaces", "m_CheckBoxQuotes", "m_CheckBoxDividers");
 
-            Assert.Contains("<p>»Komm her!«<br/><span style=\"", chapter);
+            Assert.Contains("<p>»Komm her!«<br/><span style=\"margin-left:1em;\"></span>»Nein!«</p>", chapter);
             Assert.Contains("<p>Das Mädchen lief nach Hause. </p>", chapter);
             using (ZipFile zip = ZipFile.Read(book + ".optimized.epub"))
             {
@@ -85,7 +85,7 @@ namespace EPUBOptimizer.Tests
             string[] changes = Changes.Items.Cast<string>().ToArray();
             Assert.Equal("Processing: OEBPS/chapter.xhtml", changes[0]);
             Assert.Contains("Removed Divider: 'Das Mäd- chen lief nach Hause' -> 'Das Mädchen lief nach Hause'", changes);
-            Assert.Contains("Removed Spaces: 'Das Mäd- chen lief nach Hause.  '->'Das Mäd- chen lief nach Hause. '", changes);
+            Assert.Contains("Removed Spaces: 'Das Mäd- chen lief nach  Hause.  '->'Das Mäd- chen lief nach Hause. '", changes);
             Assert.Equal(changes.Length, Changes.CheckedItems.Count);
             Assert.Contains("Optimized EPUB written: " + book + ".optimized.epub, " + (changes.Length - 1) + " changes",
                 DialogAnswerer.Find(m_Form, "m_TextBoxLog").Text);
@@ -94,19 +94,26 @@ namespace EPUBOptimizer.Tests
         [Fact]
         public void RejectedChangeIsLeftAloneOnTheNextRunOfTheSameBookOnly()
         {
-            // The divider pass joins the hyphen of the indent span that the quote pass put in.
-            string body = "<p>»Komm her!« »Nein!«</p><p>Das Mäd- chen lief nach Hause.</p>";
+            string body = "<p>Das Mäd- chen lief.</p>";
             string book = WriteEpub("book.epub", body);
-            Assert.Contains("marginleft", Optimize(book, "m_CheckBoxQuotes", "m_CheckBoxDividers"));
-            int rejected = Changes.Items.Cast<string>().ToList().FindIndex(c => c.Contains("marginleft"));
+            Assert.Contains("Das Mädchen lief.", Optimize(book, "m_CheckBoxDividers"));
+            int rejected = Changes.Items.Cast<string>().ToList().FindIndex(c => c.StartsWith("Removed Divider"));
             Changes.SetItemChecked(rejected, false);
 
-            string chapter = Optimize(book, "m_CheckBoxQuotes", "m_CheckBoxDividers");
-            Assert.Contains("<span style=\"margin-left:1em;\"></span>»Nein!«", chapter);
-            Assert.Contains("Das Mädchen", chapter);
-            Assert.DoesNotContain(Changes.Items.Cast<string>(), c => c.Contains("marginleft"));
+            Assert.Contains("Das Mäd- chen lief.", Optimize(book, "m_CheckBoxDividers"));
+            Assert.DoesNotContain(Changes.Items.Cast<string>(), c => c.StartsWith("Removed Divider"));
 
-            Assert.Contains("marginleft", Optimize(WriteEpub("other.epub", body), "m_CheckBoxQuotes", "m_CheckBoxDividers"));
+            Assert.Contains("Das Mädchen lief.", Optimize(WriteEpub("other.epub", body), "m_CheckBoxDividers"));
+        }
+
+        [Fact]
+        public void SpacesAreReducedToOneOutOfEachRun()
+        {
+            string chapter = Optimize(WriteEpub("book.epub", "<p>a  bc</p><p>a  b c</p><p>a    b</p><p>Hause.  </p><p>a b</p>"), "m_CheckBoxSpaces");
+
+            Assert.Contains("<p>a bc</p><p>a b c</p><p>a b</p><p>Hause. </p><p>a b</p>", chapter);
+            Assert.Contains("Removed Spaces: 'a    b'->'a b'", Changes.Items.Cast<string>());
+            Assert.DoesNotContain(Changes.Items.Cast<string>(), c => c.StartsWith("Removed Spaces: 'a b'"));
         }
 
         [Fact]
