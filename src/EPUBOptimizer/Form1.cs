@@ -124,13 +124,13 @@ namespace EPUBOptimizer
 					if (!m_ListChanges.GetItemChecked(i))
 						m_TagOptimizer.m_NoChange.Add((string)m_ListChanges.Items[i]);
 				}
+				m_TagOptimizer.m_Changes.Clear();
 			}
 			else
 			{
 				m_TagOptimizer.ClearChanges();
 				m_OptimizedFile = file;
 			}
-			m_TagOptimizer.m_Changes.Clear();
 			m_TagOptimizer.DoOptimizeTags = m_CheckBoxTags.Checked;
 			m_TagOptimizer.DoOptimizeQuotes = m_CheckBoxQuotes.Checked;
 			m_TagOptimizer.DoOptimizeDividers = m_CheckBoxDividers.Checked;
