@@ -1,13 +1,15 @@
 // Stand-in for the WebBrowser control off Windows: Mono's WebBrowser has no HTML engine on Debian
 // and its Document stays null. This one shows the document's markup as text in a read-only box,
-// with just the members FormDiffEpub uses. The project compiles it only where the OS is not
-// Windows; there the real control stays.
+// with just the members FormDiffEpub uses. As with the real control, there is no Document until
+// one has loaded, and DocumentCompleted tells when it has. The project compiles it only where the
+// OS is not Windows; there the real control stays.
 namespace System.Windows.Forms
 {
     public class WebBrowser : Control
     {
         private TextBox m_TextBox = new TextBox();
         private HtmlDocument m_Document;
+        private bool m_Loaded;
 
         public WebBrowser()
         {
@@ -25,15 +27,21 @@ namespace System.Windows.Forms
         public bool IsWebBrowserContextMenuEnabled { get; set; }
         public bool ScriptErrorsSuppressed { get; set; }
 
+        public event WebBrowserDocumentCompletedEventHandler DocumentCompleted;
+
         public HtmlDocument Document
         {
-            get { return m_Document; }
+            get { return m_Loaded ? m_Document : null; }
         }
 
         public string DocumentText
         {
             get { return m_TextBox.Text; }
-            set { m_TextBox.Text = value; }
+            set
+            {
+                m_TextBox.Text = value;
+                Load();
+            }
         }
 
         /// <summary>
@@ -42,6 +50,25 @@ namespace System.Windows.Forms
         public void Navigate(string urlString)
         {
             m_TextBox.Text = "";
+            Load();
+        }
+
+        /// <summary>
+        /// A document loads once the control has a window.
+        /// </summary>
+        protected override void OnHandleCreated(EventArgs e)
+        {
+            base.OnHandleCreated(e);
+            Load();
+        }
+
+        private void Load()
+        {
+            if (!IsHandleCreated)
+                return;
+            m_Loaded = true;
+            if (DocumentCompleted != null)
+                DocumentCompleted(this, new WebBrowserDocumentCompletedEventArgs(new Uri("about:blank")));
         }
     }
 

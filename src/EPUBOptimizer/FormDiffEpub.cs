@@ -101,9 +101,10 @@ namespace EPUBOptimizer
         return;
       }
 
+      ZipFile z = null;
       try
       {
-        ZipFile z = ZipFile.Read(csZipFile);
+        z = ZipFile.Read(csZipFile);
         // Directories count toward the total size but are not added to the list. Each file's bytes
         // are held in memory for later text, image and diff use.
         foreach (ZipEntry e in z)
@@ -129,7 +130,11 @@ namespace EPUBOptimizer
       }
       catch (Exception)
       {
-        // possibly no zip file
+        // possibly no zip file: the entries read so far are dropped and the file is one entry
+        if (z != null)
+          z.Dispose();
+        zData.Clear();
+        size = 0;
         string csName = csZipFile;
         while (csName.Contains("\\"))
           FetchToken(ref csName, "\\");
@@ -139,6 +144,7 @@ namespace EPUBOptimizer
           zdata.Filename = csName;
           zdata.IsDir = false;
           zdata.IsDeleted = false;
+          zdata.IsUnique = true;
           zdata.Data = new MemoryStream(File.ReadAllBytes(csZipFile));
           zdata.FileSize = zdata.Data.Length;
           size += zdata.Data.Length;
@@ -620,7 +626,8 @@ namespace EPUBOptimizer
           else
           {
             // move diff browser up
-            m_OldSplitterDistance = splitContainerV.SplitterDistance;
+            if (splitContainerV.SplitterDistance > 75)
+              m_OldSplitterDistance = splitContainerV.SplitterDistance;
             // Shrinks the list pane to 75 pixels so the diff output gets most of the height. The
             // old position is kept for the right-click toggle.
             splitContainerV.SplitterDistance = 75;
@@ -732,6 +739,7 @@ private void listRight_MouseDoubleClick(object sender, MouseEventArgs e)
         dlg.m_Text = GetTextData(f, ref m_ZipFileDataLeft);
         dlg.m_FileName = f;
         dlg.ShowDialog();
+        dlg.Dispose();
       }
     }
 
@@ -752,6 +760,7 @@ private void listRight_MouseDoubleClick(object sender, MouseEventArgs e)
         dlg.m_Text = GetTextData(f, ref m_ZipFileDataRight);
         dlg.m_FileName = f;
         dlg.ShowDialog();
+        dlg.Dispose();
       }
     }
 
@@ -767,6 +776,8 @@ private void listRight_MouseDoubleClick(object sender, MouseEventArgs e)
           // GDI+ needs the source stream open for the image's lifetime. Data stays alive in the
           // list, so the picture box can keep drawing from it.
           image = Image.FromStream(data.Data);
+          if (zBox.Image != null)
+            zBox.Image.Dispose();
           zBox.Image = image;
           PicBox_Resize(ref zBox);
           zBox.Visible = true;
@@ -814,6 +825,15 @@ private void listRight_MouseDoubleClick(object sender, MouseEventArgs e)
     private void pictureBoxLeft_Click(object sender, EventArgs e)
     {
       pictureBoxLeft.Visible = false;
+    }
+
+    /// <summary>
+    /// The document is there only once it has loaded: each one gets the right-click toggle, once.
+    /// </summary>
+    private void DiffBrowser_DocumentCompleted(object sender, WebBrowserDocumentCompletedEventArgs e)
+    {
+      DiffBrowser.Document.MouseDown -= new HtmlElementEventHandler(this.DiffBrowser_Document_MouseDown);
+      DiffBrowser.Document.MouseDown += new HtmlElementEventHandler(this.DiffBrowser_Document_MouseDown);
     }
 
     private void DiffBrowser_Document_MouseDown(object sender, HtmlElementEventArgs e)
@@ -1003,8 +1023,8 @@ private void listRight_MouseDoubleClick(object sender, MouseEventArgs e)
       this.DiffBrowser.Size = new System.Drawing.Size(856, 123);
       this.DiffBrowser.TabIndex = 1;
       this.DiffBrowser.TabStop = false;
+      this.DiffBrowser.DocumentCompleted += new WebBrowserDocumentCompletedEventHandler(this.DiffBrowser_DocumentCompleted);
       this.DiffBrowser.DocumentText = "<HTML><BODY></BODY></HTML>";
-      this.DiffBrowser.Document.MouseDown += new HtmlElementEventHandler(this.DiffBrowser_Document_MouseDown);
       // 
       // buttonOpenL
       // 

@@ -117,6 +117,10 @@ namespace EPUBOptimizer
    {
     System.Windows.Forms.MessageBox.Show(ex.Message);
    }
+   finally
+   {
+    zip.Dispose();
+   }
   }
 
   private String Q(String intext)
@@ -225,7 +229,7 @@ namespace EPUBOptimizer
    res += " href=";
    res += this.Q("toc.ncx");
    res += " media-type=";
-   res += this.Q("");
+   res += this.Q("application/x-dtbncx+xml");
    res += " />\r\n";
    res += "    <item href=";
    res += this.Q("stylesheet.css");
@@ -240,7 +244,7 @@ namespace EPUBOptimizer
     if (item.IsDataFile)
     {
      res += "    <item href=";
-     res += this.Q(Uri.EscapeDataString(item.Filename));
+     res += this.Q(Uri.EscapeDataString(item.Filename).Replace("%2F", "/"));
      res += " id=";
      res += this.Q(item.AssignedID);
      res += " " + this.GetMediaType(item.Filename) + " />\r\n";
@@ -345,7 +349,7 @@ namespace EPUBOptimizer
    res += this.Q("EPUBOptimizer");
    res += " />\r\n";
    res += "  <meta content=";
-   res += this.Q("http://www.w3.org/1999/xhtml; charset=utf-8");
+   res += this.Q("application/xhtml+xml; charset=utf-8");
    res += " http-equiv=";
    res += this.Q("Content-Type");
    res += " />\r\n";
@@ -390,6 +394,7 @@ namespace EPUBOptimizer
    bool InStyle = false;
    String tmp = "";
    String tmp2 = "";
+   String bodytag = "";
    int BookFileNr = 0;
    String lastline = "";
    String prevline = "";
@@ -411,7 +416,7 @@ namespace EPUBOptimizer
      if (line.Length > tmp.Length && (line.Substring(0, tmp.Length).ToUpper() == tmp))
      {
       line = line.Replace("<BODY", "<body");
-      tmp2 = line; // try to reuse the bodyblock for later generated multiple files
+      bodytag = line; // try to reuse the bodyblock for later generated multiple files
       datafileseed = GetDataFileHeader();
       InBody = true;
      }
@@ -496,7 +501,7 @@ namespace EPUBOptimizer
        datafileseed += NewFileEndtag;
        AddTextFileToEPUB(newfilename, datafileseed, true);
        datafileseed = GetDataFileHeader();
-       datafileseed += "\r\n" + tmp2 + "\r\n<br/>" + line + "\r\n";
+       datafileseed += "\r\n" + bodytag + "\r\n<br/>" + line + "\r\n";
       }
       else
       {
@@ -550,7 +555,7 @@ namespace EPUBOptimizer
            datafileseed += NewFileEndtag;
            AddTextFileToEPUB(newfilename, datafileseed, true);
            datafileseed = GetDataFileHeader();
-           datafileseed = datafileseed + "\r\n" + tmp2 + "\r\n<p/>\r\n";
+           datafileseed = datafileseed + "\r\n" + bodytag + "\r\n<p/>\r\n";
           }
          }
         }
@@ -564,7 +569,7 @@ namespace EPUBOptimizer
         datafileseed += NewFileEndtag;
         AddTextFileToEPUB(newfilename, datafileseed, true);
         datafileseed = GetDataFileHeader();
-        datafileseed += "\r\n" + tmp2 + "\r\n" + line + "\r\n";
+        datafileseed += "\r\n" + bodytag + "\r\n" + line + "\r\n";
        }
       }
      }

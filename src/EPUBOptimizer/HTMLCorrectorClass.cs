@@ -65,13 +65,6 @@ namespace EPUBOptimizer
             }
 
             // Bring metatags with errors to the right syntax (as adobe digital editions expects)
-            if (identic && teststr != instring)
-            {
-                changecount++;
-                identic = false;
-            }
-            // The replacements below run after identic was last updated, so a file changed only by
-            // them can still return identic = true.
             instring = instring.Replace("<meta content=\"http://www.w3.org/1999/xhtml; charset=utf-8\"http-equiv=\"Content-Type\" />", "<meta content=\"http://www.w3.org/1999/xhtml; charset=utf-8\" http-equiv=\"Content-Type\" />");
             // Remove body bgcolor="#FFFFFF" vlink="blue" link="blue"
             instring = instring.Replace("<body bgcolor=\"#FFFFFF\" vlink=\"blue\" link=\"blue\">", "<body>" );
@@ -88,6 +81,11 @@ namespace EPUBOptimizer
             // K.HTML Dokument Outline wetrden immer erzeugt, müssen nicht sein, stören aber auch nicht
             instring = instring.Replace("<h1>Document Outline</h1>", "");
 
+            if (identic && teststr != instring)
+            {
+                changecount++;
+                identic = false;
+            }
             return instring;
         }
         /// <summary>
@@ -184,9 +182,9 @@ namespace EPUBOptimizer
                 // back via c unless a branch below sets c to "".
                 Token = Form1.FetchToken(ref instring, "<");
 
-                // Text directly inside body, other than a lone line break, is wrapped in a new
-                // paragraph.
-                if (bbodytag == true && bptag == false && Token.Length>0 && Token!="\r\n")
+                // Text directly inside body, other than line breaks and indentation, is wrapped in
+                // a new paragraph.
+                if (bbodytag == true && bptag == false && Token.Trim().Length>0)
                 {
                     Token = "<p>" + Token;
                     bptag = true;
@@ -440,9 +438,9 @@ namespace EPUBOptimizer
                     if (iToken == i3) iFix = 2;
                     if (iToken == i1) iFix = 2;
                     if (iToken == 99999999) iToken = -1;
-                    // True when the nearest "/>" is the one directly followed by "<br/>", so the
+                    // True when the img ends at a "/>" directly followed by "<br/>", so the
                     // trailing "<br/>" is taken with the image, adding 5 to iFix.
-                    bool br_img_br = (i1 == i3);
+                    bool br_img_br = (iToken == i1);
                     if (iToken > 0)
                     {
                         if (bptag == false)
@@ -555,7 +553,7 @@ namespace EPUBOptimizer
                     c = "";
                 }
 
-                else if (instring.StartsWith("b") && !instring.StartsWith("br"))
+                else if (instring.StartsWith("b>") || instring.StartsWith("b "))
                 {
                     int pos = instring.IndexOf(">");
                     if (pos > 0)
@@ -575,7 +573,7 @@ namespace EPUBOptimizer
                     };
                     c = "";
                 }
-                else if (instring.StartsWith("/b") && !instring.StartsWith("/br"))
+                else if (instring.StartsWith("/b>"))
                 {
                     int pos = instring.IndexOf(">");
                     if (pos > 0)

@@ -783,6 +783,7 @@ namespace EPUBOptimizer
 
                 try
                 {
+                    System.IO.File.Delete(filename + ".repl.done");
                     System.IO.File.Move(filename + ".repl", filename + ".repl.done");
                 }
                 catch (Exception)
@@ -1012,10 +1013,10 @@ namespace EPUBOptimizer
                             Int32 PosX = m_TextItemList[i].PosX;
                             Int32 diff = RightIndent - PosX;
                             if (diff < 0) { diff *= -1; }
-                            /* Don't do allow single lines to be centered if it's on the left portion of the page! */
+                            /* Don't force single lines on the left portion of the page to be centered: their margins decide! */
                             /* On complete pages, don't do that either. */
                             if (m_TextItemList[i].PosX > m_PageRight / 3) { diff = 0; }
-                            if ((m_PageRight - m_TextItemList[i].PosXEnd) >= m_TextItemList[i].PosX) { diff = 0; }
+                            if ((m_PageRight - m_TextItemList[i].PosXEnd) >= m_TextItemList[i].PosX) { diff = Math.Abs(RightIndent - PosX); }
                             
                             if (diff < m_TextItemList[i].Height)
                             {
@@ -1032,7 +1033,7 @@ namespace EPUBOptimizer
                                 do
                                 {
                                     PDFTextItem nextitem = GetFollowingItem(j);
-                                    j++;
+                                    j = m_TextItemList.IndexOf(nextitem);
                                     if (nextitem != null && !m_TextItemList[i].IsAnotherLine(nextitem))
                                     {
                                         m_TextItemList[j].IsCentered = true;
@@ -2235,7 +2236,7 @@ namespace EPUBOptimizer
                             {
                                 newitem.Text = newitem.Text.Replace(ch.ToString(), String.Format("{0}[0x{1:X}]", ch, (int)ch));
                             }
-                            String logText = String.Format("U-UniCode 0x{0:X}: (1) P", (int)ch, ch);
+                            String logText = String.Format("U-UniCode 0x{0:X}: {1} P", (int)ch, ch);
                             m_TextsDuringLoad.Add(logText + newitem.PageNr.ToString().ToString() + "/Y" + newitem.PosY.ToString() + "/X" + newitem.PosX.ToString() + " [" + newitem.Text + "]");
                         }
                         AddValToDictKey(ref m_UnicodeChars, (Int32)ch, 1);

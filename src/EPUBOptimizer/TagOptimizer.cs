@@ -704,10 +704,9 @@ namespace EPUBOptimizer
                     newstring = newstring + Form1.FetchToken(ref instring, fftoken);
                     
                     Form1.FetchToken(ref instring, "}");
-                    // The log line is written only when the log already has entries and its last
-                    // line is not the same one, so removals in a row are logged once. When the log
-                    // is still empty, nothing is written at all.
-                    if (m_Changes.Count > 0 && m_Changes[m_Changes.Count - 1] != "Removed Fontface(s)")
+                    // The log line is written only when the log's last line is not the same one, so
+                    // removals in a row are logged once.
+                    if (m_Changes.Count == 0 || m_Changes[m_Changes.Count - 1] != "Removed Fontface(s)")
                         AddToChanges("Removed Fontface(s)");
                 }
                 else
@@ -1102,9 +1101,12 @@ namespace EPUBOptimizer
             if (m_TagList[index].LeadIn == "" && m_TagList[index].TagVal == "" && (m_TagList[index].TagIn.ToLower().StartsWith("<span")))
             {
                 int rootnode = m_TagList[index].ParentID;
+                // Once a child follows the span's start directly, the span goes and all its
+                // children, also those after text, move up to its parent.
+                bool nested = m_TagList.Exists(t => t.ParentID == index && t.LeadIn == "");
                 for (int iii = index + 1; iii < m_TagList.Count; iii++)
                 {
-                    if (m_TagList[iii].ParentID == index && m_TagList[iii].LeadIn == "")
+                    if (m_TagList[iii].ParentID == index && nested)
                     {
                         ret++;
                         TagListItem target = m_TagList[iii];

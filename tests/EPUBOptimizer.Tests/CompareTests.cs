@@ -75,6 +75,14 @@ namespace EPUBOptimizer.Tests
             return DialogAnswerer.Find(form, "DiffBrowser").Controls[0].Text;
         }
 
+        private static int RightClickDiff(Form form, SplitContainer split)
+        {
+            Control document = DialogAnswerer.Find(form, "DiffBrowser").Controls[0];
+            typeof(Control).GetMethod("OnMouseDown", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .Invoke(document, new object[] { new MouseEventArgs(MouseButtons.Right, 1, 5, 5, 0) });
+            return split.SplitterDistance;
+        }
+
         [Fact]
         public void CompareJobListsEntriesDiffsAndShowsThem()
         {
@@ -85,6 +93,7 @@ namespace EPUBOptimizer.Tests
             string[] listed = null;
             string diff = null;
             bool picture = false;
+            int[] splitter = null;
             string shown = null;
             Compare(left, right, form =>
             {
@@ -93,6 +102,9 @@ namespace EPUBOptimizer.Tests
                 Select(form, "listRight", "chapter.htm");
                 DialogAnswerer.Click(form, "buttonDiff");
                 diff = DiffText(form);
+                // A right click into the diff gives the lists their height back, and another one takes it again.
+                SplitContainer split = (SplitContainer)DialogAnswerer.Find(form, "splitContainerV");
+                splitter = new[] { split.SplitterDistance, RightClickDiff(form, split), RightClickDiff(form, split) };
                 Select(form, "listLeft", "pic.png");
                 DialogAnswerer.Click(form, "buttonShowL");
                 PictureBox box = (PictureBox)DialogAnswerer.Find(form, "pictureBoxLeft");
@@ -111,6 +123,7 @@ namespace EPUBOptimizer.Tests
 
             Assert.Equal(new[] { "chapter.htm", "pic.png", "only_left.htm", "mimetype", "same.css" }, listed);
             Assert.Contains("<del style=\"background:#ffe6e6;\">old</del><ins style=\"background:#e6ffe6;\">new</ins>", diff);
+            Assert.True(splitter[0] == 75 && splitter[1] > 75 && splitter[2] == 75);
             Assert.True(picture);
             Assert.Equal("only_right.htm: <p>only_right.htm</p>\n", shown);
         }

@@ -32,7 +32,7 @@ namespace EPUBOptimizer.Tests
         /// <summary>
         /// Three pages of two paragraphs each (the first line indented, the last one short) with a
         /// page number 117, 118, 119 on a line of its own between them, and the picture; extra[n]
-        /// is one more line on page n.
+        /// is one more line on page n, or its own text elements when it starts with "<".
         /// </summary>
         private string WriteBook(params string[] extra)
         {
@@ -51,6 +51,11 @@ namespace EPUBOptimizer.Tests
                 xml += "<page width=\"600\" height=\"800\">\n<font face=\"Times New Roman\" size=\"29\" color=\"#000000\">\n";
                 for (int i = 0; i < texts.Count; i++)
                 {
+                    if (texts[i].StartsWith("<"))
+                    {
+                        xml += texts[i] + "\n";
+                        continue;
+                    }
                     int x = i == 3 ? 295 : (i == 0 || i == 4 ? 50 : 30);
                     int width = i == 3 ? 20 : (texts[i].EndsWith(".") ? 250 : 520);
                     xml += "<text x=\"" + x + "\" y=\"" + (100 + 18 * i) + "\" width=\"" + width + "\" height=\"14\">" + texts[i] + "</text>\n";
@@ -77,16 +82,16 @@ namespace EPUBOptimizer.Tests
             }
         }
 
-        private static string AssertEpub(string epub, string text)
+        private static string AssertEpub(string epub, string text, string entry = "book_1.htm", string picture = "pic.png")
         {
             using (ZipFile zip = ZipFile.Read(epub))
             {
                 string[] names = zip.Entries.Select(e => e.FileName).ToArray();
                 Assert.Equal("mimetype", names[0]);
-                foreach (string name in new[] { "META-INF/container.xml", "content.opf", "toc.ncx", "stylesheet.css", "book_1.htm", "pic.png" })
+                foreach (string name in new[] { "META-INF/container.xml", "content.opf", "toc.ncx", "stylesheet.css", "book_1.htm", picture })
                     Assert.Contains(name, names);
                 MemoryStream ms = new MemoryStream();
-                zip["book_1.htm"].Extract(ms);
+                zip[entry].Extract(ms);
                 string book1 = new StreamReader(new MemoryStream(ms.ToArray())).ReadToEnd();
                 Assert.Contains(text, book1);
                 return book1;
@@ -147,6 +152,51 @@ namespace EPUBOptimizer.Tests
             // paragraph gets one, the open bold is closed with it and the missing ends are added.
             Assert.Contains("<p><img src=\"pic.png\" class=\"centered\"  alt=\"image\"/>", book1);
             Assert.Contains("<p>\r\nText without paragraph <b>bold\r\n</b></p>\r\n</body>\r\n</html>", book1);
+        }
+
+        [Fact]
+        public void CentringTakesEachItemOfACentredLineOnceAndNoShortIndentedLine()
+        {
+            // A title whose hyphen is a text element of its own, and a short verse line indented a
+            // fifth of the page.
+            string book = WriteBook("<text x=\"250\" y=\"300\" width=\"60\" height=\"14\">TWENTY</text><text x=\"310\" y=\"300\" width=\"6\" height=\"14\">-</text>"
+                + "<text x=\"316\" y=\"300\" width=\"36\" height=\"14\">ONE</text>", "<text x=\"120\" y=\"300\" width=\"100\" height=\"14\">A short verse</text>");
+            string log = ConvertPDF2XML(book);
+
+            // The three page numbers and the title's two items, once the hyphen has joined the first.
+            Assert.Contains("5 elements centered", log);
+            string html = File.ReadAllText(book + ".htm");
+            Assert.Matches("ft0c\" /><span style=\"margin-left:1em;\"></span>\\s*TWENTY-ONE", html);
+            Assert.Matches("ft0\" /><span style=\"margin-left:1em;\"></span>\\s*A short verse", html);
+        }
+
+        /// <summary>
+        /// A book long enough for two files, indented, with a picture in a folder and a quote.
+        /// </summary>
+        [Fact]
+        public void HtmlJobSplitsALongBookIntoWellFormedFiles()
+        {
+            string file = Path.Combine(m_Dir, "long.htm");
+            Directory.CreateDirectory(Path.Combine(m_Dir, "img"));
+            File.Copy(Path.Combine(m_Dir, "pic.png"), Path.Combine(m_Dir, "img", "pic.png"));
+            string html = "<HTML>\r\n<BODY>\r\n  <p>Indented.</p>\r\n<p><img src=\"img/pic.png\" /> A picture.</p>\r\n<blockquote>A <b>bold</b> quote.</blockquote>\r\n";
+            for (int i = 0; i < 1000; i++)
+                html += "<p class=\"ft0\">Paragraph " + i + " of a book long enough to be split into two files.</p>\r\n";
+            File.WriteAllText(file, html + "<br/><img src=\"img/pic.png\"><b>Caption</b>\r\n</BODY>\r\n</HTML>\r\n");
+            using (Form1 form = new Form1())
+            using (new DialogAnswerer())
+            {
+                form.Show();
+                form.ConvertHTML(file);
+            }
+
+            string book1 = AssertEpub(file + ".epub", "<body>\r\n  <p>Indented.</p>", "book_1.htm", "img/pic.png");
+            Assert.Contains("<blockquote><p>A <b>bold</b> quote.</blockquote>", book1);
+            string book2 = AssertEpub(file + ".epub", "</head>\r\n<body>", "book_2.htm", "img/pic.png");
+            Assert.DoesNotContain("A picture.", book2);
+            Assert.Contains("<img src=\"img/pic.png\" alt=\"image\"/><b>Caption</b>", book2);
+            string opf = AssertEpub(file + ".epub", "<item href=\"img/pic.png\"", "content.opf", "img/pic.png");
+            Assert.Contains("<item id=\"ncx\" href=\"toc.ncx\" media-type=\"application/x-dtbncx+xml\" />", opf);
         }
 
         [Fact]

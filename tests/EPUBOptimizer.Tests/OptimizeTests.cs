@@ -147,6 +147,16 @@ namespace EPUBOptimizer.Tests
         }
 
         [Fact]
+        public void NestedSpanGoesAndKeepsAllItsChildrenAndTexts()
+        {
+            string chapter;
+            using (new DialogAnswerer())
+                chapter = Optimize(WriteEpub("book.epub", "<p><span class=\"a\"><b>eins</b> zwei <i>drei</i></span></p>"), "m_CheckBoxTags", "m_CheckBoxNestedTags");
+
+            Assert.Contains("<p><b>eins</b> zwei <i>drei</i></p>", chapter);
+        }
+
+        [Fact]
         public void ReplaceSwitchesChangeTextsOrEverything()
         {
             string body = "<p class=\"cat\">The cat sat.</p>";
