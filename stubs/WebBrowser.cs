@@ -9,7 +9,6 @@ namespace System.Windows.Forms
     {
         private TextBox m_TextBox = new TextBox();
         private HtmlDocument m_Document;
-        private bool m_Loaded;
 
         public WebBrowser()
         {
@@ -31,7 +30,7 @@ namespace System.Windows.Forms
 
         public HtmlDocument Document
         {
-            get { return m_Loaded ? m_Document : null; }
+            get { return IsHandleCreated ? m_Document : null; }
         }
 
         public string DocumentText
@@ -54,7 +53,7 @@ namespace System.Windows.Forms
         }
 
         /// <summary>
-        /// A document loads once the control has a window.
+        /// A document is there once the control has a window.
         /// </summary>
         protected override void OnHandleCreated(EventArgs e)
         {
@@ -64,10 +63,7 @@ namespace System.Windows.Forms
 
         private void Load()
         {
-            if (!IsHandleCreated)
-                return;
-            m_Loaded = true;
-            if (DocumentCompleted != null)
+            if (IsHandleCreated && DocumentCompleted != null)
                 DocumentCompleted(this, new WebBrowserDocumentCompletedEventArgs(new Uri("about:blank")));
         }
     }

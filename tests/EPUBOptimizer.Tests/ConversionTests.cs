@@ -82,6 +82,20 @@ namespace EPUBOptimizer.Tests
             }
         }
 
+        /// <summary>
+        /// Runs the HTML job from a shown main window and returns its log.
+        /// </summary>
+        private static string ConvertHTML(string file)
+        {
+            using (Form1 form = new Form1())
+            using (new DialogAnswerer())
+            {
+                form.Show();
+                form.ConvertHTML(file);
+                return DialogAnswerer.Find(form, "m_TextBoxLog").Text;
+            }
+        }
+
         private static string AssertEpub(string epub, string text, string entry = "book_1.htm", string picture = "pic.png")
         {
             using (ZipFile zip = ZipFile.Read(epub))
@@ -137,14 +151,7 @@ namespace EPUBOptimizer.Tests
             string file = Path.Combine(m_Dir, "book.htm");
             File.WriteAllText(file, "<HTML>\n<HEAD>\n<style type=\"text/css\">\n.ft0 { font-size: 12px; color: #000000; }\n</style>\n</HEAD>\n<BODY>\n"
                 + "<p class=\"ft0\">The first page.</p>\n<br/><IMG src=\"pic.png\" class=\"centered\" /><br/>\n<p class=\"ft0\">The second page.</p>\nText without paragraph <b>bold\n</p>\n");
-            string log;
-            using (Form1 form = new Form1())
-            using (new DialogAnswerer())
-            {
-                form.Show();
-                form.ConvertHTML(file);
-                log = DialogAnswerer.Find(form, "m_TextBoxLog").Text;
-            }
+            string log = ConvertHTML(file);
 
             Assert.Contains("EPUB written: " + file + ".epub", log);
             string book1 = AssertEpub(file + ".epub", "The second page.");
@@ -183,12 +190,7 @@ namespace EPUBOptimizer.Tests
             for (int i = 0; i < 1000; i++)
                 html += "<p class=\"ft0\">Paragraph " + i + " of a book long enough to be split into two files.</p>\r\n";
             File.WriteAllText(file, html + "<br/><img src=\"img/pic.png\"><b>Caption</b>\r\n</BODY>\r\n</HTML>\r\n");
-            using (Form1 form = new Form1())
-            using (new DialogAnswerer())
-            {
-                form.Show();
-                form.ConvertHTML(file);
-            }
+            ConvertHTML(file);
 
             string book1 = AssertEpub(file + ".epub", "<body>\r\n  <p>Indented.</p>", "book_1.htm", "img/pic.png");
             Assert.Contains("<blockquote><p>A <b>bold</b> quote.</blockquote>", book1);
