@@ -812,7 +812,7 @@ private void listRight_MouseDoubleClick(object sender, MouseEventArgs e)
       PicBox_Resize(ref pictureBoxLeft);
     }
 
-    private void pictureBoxExtended1_Resize(object sender, EventArgs e)
+    private void pictureBoxRight_Resize(object sender, EventArgs e)
     {
       PicBox_Resize(ref pictureBoxRight);
     }
@@ -986,7 +986,7 @@ private void listRight_MouseDoubleClick(object sender, MouseEventArgs e)
       this.pictureBoxRight.TabStop = false;
       this.pictureBoxRight.Visible = false;
       this.pictureBoxRight.Click += new System.EventHandler(this.pictureBoxRight_Click);
-      this.pictureBoxRight.Resize += new System.EventHandler(this.pictureBoxExtended1_Resize);
+      this.pictureBoxRight.Resize += new System.EventHandler(this.pictureBoxRight_Resize);
       // 
       // listRight
       // 

@@ -409,9 +409,9 @@ namespace EPUBOptimizer
      tmp = "<BODY";
      if (line.ToUpper().Contains(tmp) && !line.ToUpper().StartsWith(tmp))
      {
-      int indexx = line.ToUpper().IndexOf(tmp);
-      if (indexx >= 0)
-       line = line.Substring(indexx);
+      int bodypos = line.ToUpper().IndexOf(tmp);
+      if (bodypos >= 0)
+       line = line.Substring(bodypos);
      }
      if (line.Length > tmp.Length && (line.Substring(0, tmp.Length).ToUpper() == tmp))
      {

@@ -181,8 +181,8 @@ namespace EPUBOptimizer
             m_CompressSpaces = options.m_CompressSpaces;
             m_NextColumn = Form1.atol(options.m_NextColumnStart);
             m_NextColumnOffset = Form1.atol(options.m_ColumnOffset);
-            int m_CoordYMax = Form1.atol(options.m_CoordYMax);
-            int m_CoordYMin = Form1.atol(options.m_CoordYMin);
+            int CoordYMax = Form1.atol(options.m_CoordYMax);
+            int CoordYMin = Form1.atol(options.m_CoordYMin);
             if (options.m_CheckForEnumEndPage.Length > 0)
             {
                 m_CheckForEnumEndPage = Form1.atol(options.m_CheckForEnumEndPage);
@@ -191,7 +191,7 @@ namespace EPUBOptimizer
             // gives 0.
             m_LineBreakPercentage = (double)Form1.atol(options.m_LineBreakPercentage) / 100;
             Boolean bNoCenteringCheck = options.m_NoCenteringCheck;
-            Boolean m_IncreasingNumbersOnly = options.m_IncreasingNumbersOnly;
+            Boolean bIncreasingNumbersOnly = options.m_IncreasingNumbersOnly;
             m_RemoveInvalidCoordinates = options.m_RemoveInvalidCoordinates;
             m_RemoveOverlappingSpaces = options.m_RemoveOverlappingSpaces;
             m_ReplaceUnicode = options.m_ReplaceUnicode;
@@ -330,7 +330,7 @@ namespace EPUBOptimizer
             // Coordinates are normalised and out-of-range items dropped before the first sort,
             // because the sort and every later pass depend on PageNr and PosY.
             AdjustStrangeCoordinates(ref m_progress);
-            RemoveOutOfBoundsElements(m_CoordYMin, m_CoordYMax);
+            RemoveOutOfBoundsElements(CoordYMin, CoordYMax);
 
             // The list is re-sorted after each group of passes that changes positions, because all
             // neighbour checks look at the next entry in list order.
@@ -511,7 +511,7 @@ namespace EPUBOptimizer
                         // IsPageNumber with the increasing-only flag also records the number as
                         // the new minimum, so the order of this loop over the sorted list affects
                         // which later numbers are accepted.
-                        if (IsPageNumber(m_TextItemList[i].Text, m_IncreasingNumbersOnly))
+                        if (IsPageNumber(m_TextItemList[i].Text, bIncreasingNumbersOnly))
                         {
                             nextitem = GetFollowingItem(i);
                             // A number is dropped only when the next valid item is on a different

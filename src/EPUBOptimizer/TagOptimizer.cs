@@ -1035,7 +1035,7 @@ namespace EPUBOptimizer
         private bool RemoveUselessTags()
         {
             bool ret = false;
-            int vint = 0;
+            int nestedRemoved = 0;
             for (int iii = 0; iii < m_TagList.Count; iii++)
             {
                 bool keephtml = false;
@@ -1080,13 +1080,13 @@ namespace EPUBOptimizer
                 }
                 if (m_RemoveNestedTags)
                 {
-                    vint += RemoveNestedSpanTags(iii);
+                    nestedRemoved += RemoveNestedSpanTags(iii);
                 }
             }
 
-            if (vint > 0)
+            if (nestedRemoved > 0)
             {
-                AddToChanges(vint.ToString() + " nested tags removed");
+                AddToChanges(nestedRemoved.ToString() + " nested tags removed");
                 // This message box blocks the processing until the user closes it.
                 MessageBox.Show("Nested tags removed!");
             }
@@ -1136,10 +1136,10 @@ namespace EPUBOptimizer
             {
                 if (m_TagList[iii].ParentID == m_TagList[index].ParentID)
                 {
-                    String vnt = m_TagList[iii].LeadIn.Trim();
+                    String trimmedLeadIn = m_TagList[iii].LeadIn.Trim();
                     if (m_TagList[iii].TagIn == m_TagList[index].TagIn)
                     {
-                        if (vnt.Length == 0 || m_TagList[index].TagIn.StartsWith("<span>"))
+                        if (trimmedLeadIn.Length == 0 || m_TagList[index].TagIn.StartsWith("<span>"))
                         {
                             if (ret < 0)
                                 ret = index;
