@@ -186,10 +186,6 @@ namespace EPUBOptimizer
    {
     String att = Form1.FetchToken(ref instring, ";");
     tok = Form1.FetchToken(ref att, ":");
-    if (tok == "color")
-    {
-     int mm = att.Length;
-    }
     res += "    " + tok + ": " + att + ";\r\n";
    }
    res += "  }\r\n";

@@ -604,7 +604,7 @@ namespace EPUBOptimizer
             PDFTextItem htmlEnd = new PDFTextItem();
             htmlEnd.IsValid = true;
             // Given a page number past everything else, so the sort places it after the body.
-            htmlEnd.PageNr = (int)(m_MaxPageNr + 1);
+            htmlEnd.PageNr = m_MaxPageNr + 1;
             htmlEnd.Text = "\r\n  \r\n</BODY>\r\n</HTML>\r\n";
             m_TextItemList.Add(htmlEnd);
             m_MaxPageNr++;
@@ -686,9 +686,7 @@ namespace EPUBOptimizer
                         // becomes one character, so the hex part must have an even length.
                         if (replfrom.StartsWith("0x"))
                         {
-                            replfrom = replfrom.Substring(2);
-                            string replf = GetStringFromHex(replfrom);
-                            replfrom = replf;
+                            replfrom = GetStringFromHex(replfrom.Substring(2));
                         }
 
                         ReplaceEntry re = new ReplaceEntry();
@@ -837,11 +835,11 @@ namespace EPUBOptimizer
                 int outval = 0;
                 if (ch >= '0' && ch <= '9')
                 {
-                    outval = (int)(ch - '0');
+                    outval = ch - '0';
                 }
                 if (ch >= 'a' && ch <= 'f')
                 {
-                    outval = (int)(ch - 'a' + 10);
+                    outval = ch - 'a' + 10;
                 }
                 lval = lval * 16 + outval;
             }
@@ -870,9 +868,7 @@ namespace EPUBOptimizer
                         string replfrom = Form1.FetchToken(ref inScan, "=");
                         if (replfrom.StartsWith("0x"))
                         {
-                            replfrom = replfrom.Substring(2);
-                            char cto = GetCharFromHex(replfrom);
-                            replfrom = cto.ToString();
+                            replfrom = GetCharFromHex(replfrom.Substring(2)).ToString();
                         }
 
                         ReplaceEntry re = new ReplaceEntry();

@@ -434,13 +434,6 @@ namespace EPUBOptimizer
                     FillParentIDDictionaries();
 
                     instring = BuildStringFromTagList(0);
-
-                    int parenttags = 0;
-                    for (int iii = 0; iii < m_TagList.Count; iii++)
-                    {
-                        if (m_TagList[iii].ParentID != -1)
-                            parenttags++;
-                    }
                 }
                 // For "pdfconverter" the caller gets only the merged tags; the text passes below
                 // are skipped.
