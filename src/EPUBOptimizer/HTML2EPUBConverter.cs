@@ -522,7 +522,7 @@ namespace EPUBOptimizer
            NeedNewFile2 = true;
           if (StringEndsWith(line, "</p>"))
            NeedNewFile2 = true;
-          if (StringEndsWith(line, "<p/><span style=\"margin-left:1em;\"></span>"))
+          if (StringEndsWith(line, "<p/>" + Constants.NBSPString))
            NeedNewFile2 = true;
           if (StringEndsWith(line, "<p/>&nbsp;")) // This last one is likely to appear
            NeedNewFile2 = true;
@@ -538,7 +538,7 @@ namespace EPUBOptimizer
            {
             if (tokenline.EndsWith("/>"))
              NeedNewFile2 = true;
-            if (tokenline.EndsWith("/><span style=\"margin-left:1em;\"></span>"))
+            if (tokenline.EndsWith("/>" + Constants.NBSPString))
              NeedNewFile2 = true;
             if (tokenline.EndsWith("/>&nbsp;")) // This last one is likely to appear
              NeedNewFile2 = true;

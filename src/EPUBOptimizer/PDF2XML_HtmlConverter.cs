@@ -3847,7 +3847,7 @@ namespace EPUBOptimizer
                                         insertHR = false;
                                        item.TextAdd += "<hr></hr>";
                                     }
-                                    item.TextAdd += "<p/>\r\n" + paraBegin + "<span style=\"margin-left:1em;\"></span>\r\n";
+                                    item.TextAdd += "<p/>\r\n" + paraBegin + Constants.NBSPString + "\r\n";
                                 }
                                 else
                                 {
@@ -3855,11 +3855,11 @@ namespace EPUBOptimizer
                                     {
                                         if (m_ForceParagraph == true || lastPageFN == item.PageNr)
                                         {
-                                            item.TextAdd += paraBegin + "<span style=\"margin-left:1em;\"></span>\r\n";
+                                            item.TextAdd += paraBegin + Constants.NBSPString + "\r\n";
                                         }
                                         else
                                         {
-                                            item.TextAdd += "<br/><span style=\"margin-left:1em;\"></span>\r\n";
+                                            item.TextAdd += "<br/>" + Constants.NBSPString + "\r\n";
                                         }
                                     }
                                     else if (alreadyJoined || (item.IsCentered == true && nextitem.IsCentered == true))

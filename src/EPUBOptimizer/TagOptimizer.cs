@@ -933,7 +933,7 @@ namespace EPUBOptimizer
                     }
                     if (instring.Length > 0 && instring.Substring(0, 1) == quotein)
                     {
-                        newstring += "<br/><span style=\"margin-left:1em;\"></span>";
+                        newstring += "<br/>" + Constants.NBSPString;
                     }
                     else
                     {
